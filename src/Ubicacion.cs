@@ -41,6 +41,7 @@ public class Ubicacion : MonoBehaviour
         print("hdjhasgdjasgsfajsg");
 
         bandera = true;
+        imagenes[a].gameObject.SetActive(false);
         // a indexes array and imagenes, so the id must parse as an integer within both arrays;
         // otherwise int.Parse throws or the index is out of range.
         a =  int.Parse(GetVuMarkId(targett));
@@ -132,6 +133,7 @@ public class Ubicacion : MonoBehaviour
             arCamara.gameObject.SetActive(true);
           
         if(bandera == true){
+            imagenes[a].gameObject.SetActive(false);
             a = 0;
             bandera = false;
         }

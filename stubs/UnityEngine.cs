@@ -209,7 +209,4 @@ namespace UnityEngine.Video
     }
 }
 
-namespace UnityEngine.Assertions
-{
-    public static class Assert { }
-}
+namespace UnityEngine.Assertions { }

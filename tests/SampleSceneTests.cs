@@ -81,7 +81,7 @@ public class SampleSceneTests
     public void OpenInfoAndCloseInfoSwapTheLocationImageAndTheButtons()
     {
         Assert.Contains("open=off close=on back=off info=1", Run("vumark 1", "open"));
-        Assert.Contains("open=on close=off back=off info=-", Run("close"));
+        Assert.Contains("open=on close=off back=off info=-", Run("vumark 2", "open", "camara", "close"));
     }
 
     [Fact]
