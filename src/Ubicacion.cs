@@ -146,13 +146,13 @@ public class Ubicacion : MonoBehaviour
         // Location 0 moves with a step of 60 units per call and the others with speed, 10, so the
         // camera reaches location 0 faster.
         if(a == 0){
-            target = new Vector3(array[a].transform.position.x, array[a].transform.position.y, array[a].transform.position.z);
+            target = array[a].transform.position;
             mainCamara.transform.position = Vector3.MoveTowards(mainCamara.transform.position, target, 60f);
-            mainCamara.transform.LookAt(array[a].transform.GetChild(0).transform);
+            mainCamara.transform.LookAt(array[a].transform.GetChild(0));
         }else{
-            target = new Vector3(array[a].transform.position.x, array[a].transform.position.y, array[a].transform.position.z);
+            target = array[a].transform.position;
             mainCamara.transform.position = Vector3.MoveTowards(mainCamara.transform.position, target, speed);
-            mainCamara.transform.LookAt(array[a].transform.GetChild(0).transform);
+            mainCamara.transform.LookAt(array[a].transform.GetChild(0));
         }
     }
     
