@@ -36,7 +36,7 @@ public class Ubicacion : MonoBehaviour
             m_VuMarkManager.RegisterVuMarkLostCallback(OnVuMarkLost);
     }
     
-    public void OnVuMarkDetected(VuMarkTarget targett)
+    public void OnVuMarkDetected(VuMarkTarget target)
     {
         print("hdjhasgdjasgsfajsg");
 
@@ -44,7 +44,7 @@ public class Ubicacion : MonoBehaviour
         imagenes[a].gameObject.SetActive(false);
         // a indexes array and imagenes, so the id must parse as an integer within both arrays;
         // otherwise int.Parse throws or the index is out of range.
-        a =  int.Parse(GetVuMarkId(targett));
+        a =  int.Parse(GetVuMarkId(target));
         // Hides the AR camera on detection so the overview camera takes over.
         arCamara.gameObject.SetActive(false);
         open.gameObject.SetActive(true);
