@@ -18,7 +18,7 @@ public class Ubicacion : MonoBehaviour
     public GameObject arCamara, mainCamara;
     public Sprite informacion;
     private float speed = 10.0f;
-    private int a, b;
+    private int ubicacion, menu;
 
 
     private VuMarkManager m_VuMarkManager;
@@ -41,10 +41,10 @@ public class Ubicacion : MonoBehaviour
         print("hdjhasgdjasgsfajsg");
 
         bandera = true;
-        imagenes[a].gameObject.SetActive(false);
-        // a indexes array and imagenes, so the id must parse as an integer within both arrays;
+        imagenes[ubicacion].gameObject.SetActive(false);
+        // ubicacion indexes array and imagenes, so the id must parse as an integer within both arrays;
         // otherwise int.Parse throws or the index is out of range.
-        a =  int.Parse(GetVuMarkId(target));
+        ubicacion =  int.Parse(GetVuMarkId(target));
         // Hides the AR camera on detection so the overview camera takes over.
         arCamara.gameObject.SetActive(false);
         open.gameObject.SetActive(true);
@@ -117,14 +117,14 @@ public class Ubicacion : MonoBehaviour
     void Start()
     {
         ini();
-        a = 0;
+        ubicacion = 0;
         close.gameObject.SetActive(false);
         info.gameObject.SetActive(false);
         bandera = false;
     }
 
     /// <summary>
-    /// Toggles the AR camera; when it is reopened after a detection, a resets to location 0.
+    /// Toggles the AR camera; when it is reopened after a detection, ubicacion resets to location 0.
     /// </summary>
     public void camara(){
         if(arCamara.active == true){
@@ -133,8 +133,8 @@ public class Ubicacion : MonoBehaviour
             arCamara.gameObject.SetActive(true);
           
         if(bandera == true){
-            imagenes[a].gameObject.SetActive(false);
-            a = 0;
+            imagenes[ubicacion].gameObject.SetActive(false);
+            ubicacion = 0;
             bandera = false;
         }
         
@@ -145,53 +145,53 @@ public class Ubicacion : MonoBehaviour
     {
         // Location 0 moves with a step of 60 units per call and the others with speed, 10, so the
         // camera reaches location 0 faster.
-        if(a == 0){
-            target = array[a].transform.position;
+        if(ubicacion == 0){
+            target = array[ubicacion].transform.position;
             mainCamara.transform.position = Vector3.MoveTowards(mainCamara.transform.position, target, 60f);
-            mainCamara.transform.LookAt(array[a].transform.GetChild(0));
+            mainCamara.transform.LookAt(array[ubicacion].transform.GetChild(0));
         }else{
-            target = array[a].transform.position;
+            target = array[ubicacion].transform.position;
             mainCamara.transform.position = Vector3.MoveTowards(mainCamara.transform.position, target, speed);
-            mainCamara.transform.LookAt(array[a].transform.GetChild(0));
+            mainCamara.transform.LookAt(array[ubicacion].transform.GetChild(0));
         }
     }
     
     public void MultiBtn(int id){
         // Remembers the open menu so btnBack hides the same one.
-        b = id;
+        menu = id;
 
         close.gameObject.SetActive(false);
         back.gameObject.SetActive(true);
 
-        imagenes[a].gameObject.SetActive(false);
+        imagenes[ubicacion].gameObject.SetActive(false);
         imgMenu[id].gameObject.SetActive(true);
     }
 
     public void btnBack(){
         close.gameObject.SetActive(true);
 
-        imgMenu[b].gameObject.SetActive(false);
+        imgMenu[menu].gameObject.SetActive(false);
 
-        imagenes[a].gameObject.SetActive(true);
+        imagenes[ubicacion].gameObject.SetActive(true);
         back.gameObject.SetActive(false);
     }
 
     void Update()
     {
-        // Runs every frame, so the camera keeps moving toward array[a] each frame until it
+        // Runs every frame, so the camera keeps moving toward array[ubicacion] each frame until it
         // arrives.
         StartCoroutine("ubiBrivitec");
     }
     public void openInfo()
     {
-        imagenes[a].gameObject.SetActive(true);
+        imagenes[ubicacion].gameObject.SetActive(true);
         open.gameObject.SetActive(false);
         close.gameObject.SetActive(true);
     }
 
     public void closeInfo()
     {
-        imagenes[a].gameObject.SetActive(false);
+        imagenes[ubicacion].gameObject.SetActive(false);
         info.gameObject.SetActive(false);
         open.gameObject.SetActive(true);
         close.gameObject.SetActive(false);
